@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AvailableStarsLabel : MonoBehaviour {
+
+    public string locationName;
+
+    public Text label;
+
+    void Start () {
+        // Read once at Start; the label does not follow later changes.
+        int cnt = StarsUtil.CountAvailableStars(locationName);
+
+        label.text = "" + cnt;
+    }
+}

@@ -1,0 +1,95 @@
+using UnityEngine;
+using Facebook.Unity;
+using System;
+using System.Collections.Generic;
+
+public class GiftController : MonoBehaviour {
+
+	/// <summary>
+	/// Flow: init the SDK, log in with publish permission, share the store link, and grant the gift
+	/// only on a share that is neither cancelled nor failed.
+	/// </summary>
+	public void giveMeGift() {
+		giveMeGiftFromFB();
+	}
+
+	private void giveMeGiftFromFB() {
+
+		if (!FB.IsInitialized)
+		{
+			// Initialize the Facebook SDK
+			FB.Init(InitCallback, null);
+		}
+		else
+		{
+			// Already initialized, signal an app activation App Event
+			FB.ActivateApp();
+			login();
+		}
+	}
+
+	private void login() {
+		if(!FB.IsLoggedIn) {
+			List<string> ps = new List<string>();
+			ps.Add("publish_actions");
+			FB.LogInWithPublishPermissions(ps, AuthCallback );
+		}
+		else {
+			// Already logged in, so the share starts at once; AuthCallback ignores its argument.
+			AuthCallback(null);
+		}
+	}
+
+	private void AuthCallback (ILoginResult result) {
+		if (FB.IsLoggedIn) {
+			shareLinkToFB();
+		}
+	}
+
+	private void shareLinkToFB() {
+		FB.ShareLink(
+			new Uri(Utils.GOOGLE_PLAY_URL),
+			string.Empty,
+			string.Empty,
+			new Uri(Utils.IMAGE_URL),
+			ShareCallback
+		);
+	}
+
+	private void InitCallback ()
+	{
+		if (FB.IsInitialized) {
+			// Signal an app activation App Event
+			FB.ActivateApp();
+			login();
+		} else {
+			Debug.Log("Failed to Initialize the Facebook SDK");
+		}
+	}
+	
+	private void ShareCallback (IShareResult result) {
+		if(!result.Cancelled) {
+			// The present dialog closes on any non-cancelled result, including an error, while the
+			// gift itself needs no error too.
+			GmController.instance.hidePresentDialog();
+		}
+
+		GoogleAnalyticsV3 g = GameObject.Find("GoogleAnalytics" ).GetComponent<GoogleAnalyticsV3>();
+		if (result.Cancelled || !String.IsNullOrEmpty(result.Error)) {
+			Debug.Log("ShareLink Error: "+result.Error);
+			g.LogEvent("Gift", "Refused", "", 0);
+		} else {
+			g.LogEvent("Gift", "Received", "", 0);
+			receivedGift();
+		}
+	}
+
+	/// <summary>
+	/// The present result dialog is shown after the duck is opened and set up.
+	/// </summary>
+	private void receivedGift () {
+		PresentManager.instance.openDuck();
+		PresentManager.instance.initDuck();
+		GmController.instance.showPresentResultDialog();
+	}
+}
