@@ -23,9 +23,8 @@ public class LevelBuilderGenerator : MonoBehaviour
     {
         get
         {
-            // Backslash separators and a path relative to the working directory assume the editor
-            // is run from the project root on Windows.
-            return Directory.GetCurrentDirectory() + "\\" + "Assets\\Resources\\" + inResourceFolderPath;
+            // Relative to the working directory, so the editor is run from the project root.
+            return Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Resources", inResourceFolderPath);
         }
     }
 
@@ -164,7 +163,7 @@ public class LevelBuilderGenerator : MonoBehaviour
         // Validation runs before the existing file is deleted.
         GmController.validateMovesCountparameters(bestMovesCount, threeStrarsCof, twoStrarsCof, oneStrarsCof);
 
-        String filePath = levelsPath + "\\" + fileName;
+        String filePath = Path.Combine(levelsPath, fileName);
         if (File.Exists(filePath))
         {
             File.Delete(filePath);

@@ -284,7 +284,7 @@ public class MovableBlockController : BlockController
     public override void setBlockType(Types type)
     {
         // This controller is only for movable blocks, so asking for the unmovable type is refused.
-        if (type == Types.Unmovable) {
+        if (type == Types.unmovable) {
             throw new ArgumentException("Can't be unmovable.", "type");
         }
         base.setBlockType(type);

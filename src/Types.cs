@@ -15,5 +15,6 @@ public enum Types
 	red,
 	green,
 	blue,
-	pourpre
+	pourpre,
+	none
 }

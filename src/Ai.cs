@@ -6,7 +6,7 @@ using UnityEngine;
 /// Depth-first search over move sequences, one tree node per move, each with up to four children
 /// tried in the order Left, Right, Up, Down. Call makeMove repeatedly until it returns true.
 /// </summary>
-public class MoveSearch
+public class Ai
 {
     /// <summary>
     /// Search tree node. currentDir is the index of the last child created, or -1 before any. Only
@@ -73,7 +73,7 @@ public class MoveSearch
     private Entity repeatIterator;
     private float startTime;
 
-    public MoveSearch(int maxAllowedMoves)
+    public Ai(int maxAllowedMoves)
     {
         this.maxAllowedMoves = maxAllowedMoves;
         // There are 4^n possible sequences. This only fits in a ulong for maxAllowedMoves up to
