@@ -29,7 +29,7 @@ public static class Program
         }
     }
 
-    /// <summary>Runs one command; most are followed by a second and a half of frames.</summary>
+    /// <summary>Runs one command; most are followed by two and a half seconds of frames.</summary>
     public static void Execute(string line)
     {
         string[] words = line.Trim().Split(' ');
@@ -77,7 +77,7 @@ public static class Program
             default:
                 throw new ArgumentException("Unknown command: " + words[0]);
         }
-        Engine.Wait(1.5f);
+        Engine.Wait(2.5f);
     }
 
     static GameObject Find(string name)

@@ -168,6 +168,13 @@ public static class Scenes
 
     static void LevelScene(bool ai)
     {
+        // Made first, so that its Start (which finds ai_result) runs before GmController's.
+        DisplayController display = Obj("DisplayController").AddComponent<DisplayController>();
+        display.soundOnButton = S("sound_on");
+        display.soundOffButton = S("sound_off");
+        display.uncheckedScoreStart = S("star_unchecked");
+        display.checkedScoreStart = S("star_checked");
+        display.checkedWinStart = S("star_win");
         GameObject gm = Obj("_GM", null, "GM");
         gm.AddComponent<Settings>().moveDistance = 1f;
         GmController controller = gm.AddComponent<GmController>();
@@ -182,12 +189,6 @@ public static class Scenes
         controller.interstitialAd = gm.AddComponent<InterstitialAdPlugin>();
         controller.bannerAd = gm.AddComponent<BannerAdPlugin>();
 
-        DisplayController display = Obj("DisplayController").AddComponent<DisplayController>();
-        display.soundOnButton = S("sound_on");
-        display.soundOffButton = S("sound_off");
-        display.uncheckedScoreStart = S("star_unchecked");
-        display.checkedScoreStart = S("star_checked");
-        display.checkedWinStart = S("star_win");
         Common(null);
         Obj("ShareController").AddComponent<ShareController>();
         Obj("GiftController").AddComponent<GiftController>();
