@@ -271,12 +271,18 @@ public class JobTests : GameTest
         Assert.False(AnimatorOf("handPointer").enabled);
     }
 
+    /// <summary>Trying Left first, it finds a three-move solution before the shortest one.</summary>
     [Fact]
     public void AiFindsTheShortestSolution()
     {
         Scenes.Register(true);
         Open("Level 3");
-        Engine.Wait(30f);
+        var shown = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 60; i++) {
+            Engine.Wait(0.5f);
+            shown.Add(TextOf("ai_result"));
+        }
+        Assert.Contains(shown, t => t.EndsWith("resolved 3 m\nLeft\nUp\nLeft"));
         Assert.EndsWith("Resolved in 2 m\nUp\nLeft", TextOf("ai_result"));
         Assert.True(CanvasOn("ai_canvas"));
     }

@@ -1,7 +1,6 @@
 // Stand-in for the ad service (GoogleMobileAds.Api): every request loads, showing and hiding print a
 // line, and a shown interstitial is closed at once, as a player closes it.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -20,13 +19,10 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        public List<string> TestDevices { get; private set; }
-
         public class Builder
         {
-            readonly List<string> testDevices = new List<string>();
-            public Builder AddTestDevice(string deviceId) { testDevices.Add(deviceId); return this; }
-            public AdRequest Build() { return new AdRequest { TestDevices = testDevices }; }
+            public Builder AddTestDevice(string deviceId) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
         }
     }
 

@@ -21,7 +21,6 @@ namespace UnityEngine
         internal static float deltaTime = 0.02f;
 
         public static bool quitRequested { get; internal set; }
-        public static int frameCount { get; private set; }
 
         /// <summary>The host registers how each scene of the game is built.</summary>
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
@@ -87,7 +86,6 @@ namespace UnityEngine
         {
             deltaTime = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 0.02f;
             time += deltaTime;
-            frameCount++;
             try {
                 RunStarts();
                 Broadcast("FixedUpdate", true);

@@ -21,9 +21,7 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
@@ -33,7 +31,6 @@ namespace UnityEngine
     public struct Quaternion
     {
         public float x, y, z, w;
-        public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
     }
 
     public struct Color
@@ -72,7 +69,7 @@ namespace UnityEngine
         static System.Random random = new System.Random(1);
         public static void InitState(int seed) { random = new System.Random(seed); }
         /// <summary>Both ends included.</summary>
-        public static float Range(float min, float max) { return min + (float)(random.NextDouble() * (max - min)); }
+        public static float Range(float min, float max) { return min + (float)(random.Next(0x1000001) / (double)0x1000000 * (max - min)); }
         /// <summary>The upper end excluded; min when the range is empty.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
     }
