@@ -265,11 +265,7 @@ public static class Scenes
         GameObject block = Obj("block", figure);
         block.AddComponent<BoxCollider2D>();
         MovableBlockController controller = block.AddComponent<MovableBlockController>();
-        foreach (var field in typeof(MovableBlockController).GetFields()) {
-            if (field.FieldType == typeof(Sprite)) {
-                field.SetValue(controller, S(field.Name));
-            }
-        }
+        NamedSprites(controller);
         GameObject pieces = Obj("sprites", block);
         Color color = type == Types.red ? new Color(1, 0.2f, 0.2f) : type == Types.green ? new Color(0.2f, 0.9f, 0.2f)
             : type == Types.blue ? new Color(0.2f, 0.4f, 1) : new Color(0.6f, 0.2f, 0.7f);
@@ -291,6 +287,16 @@ public static class Scenes
         return figure;
     }
 
+    /// <summary>Gives each Sprite field of the block a placeholder named after the field.</summary>
+    static void NamedSprites(BlockController controller)
+    {
+        foreach (var field in controller.GetType().GetFields()) {
+            if (field.FieldType == typeof(Sprite)) {
+                field.SetValue(controller, S(field.Name));
+            }
+        }
+    }
+
     /// <summary>Water: a figure of type none of three blocks in a row, each with a hole.</summary>
     static GameObject Water()
     {
@@ -302,11 +308,7 @@ public static class Scenes
             block.AddComponent<SpriteRenderer>().sprite = S("water");
             block.AddComponent<BoxCollider2D>();
             UnmovebleBlockController controller = block.AddComponent<UnmovebleBlockController>();
-            foreach (var field in typeof(UnmovebleBlockController).GetFields()) {
-                if (field.FieldType == typeof(Sprite)) {
-                    field.SetValue(controller, S(field.Name));
-                }
-            }
+            NamedSprites(controller);
             Obj("hole", block).AddComponent<SpriteRenderer>().enabled = false;
         }
         return water;

@@ -79,8 +79,6 @@ namespace MadLevelManager
             Entry loading = Configuration.FirstOrDefault(e => e.type == Type.Loading);
             Application.LoadLevel(loading == null || level.type == Type.Loading ? level.scene : loading.scene);
         }
-
-        internal static void LoadCurrentScene() { Application.LoadLevel(Current.scene); }
     }
 
     /// <summary>Level properties kept in PlayerPrefs under "level/property".</summary>
@@ -128,7 +126,7 @@ namespace MadLevelManager
             progress = Math.Min(1f, progress + Time.deltaTime);
             if (progress >= 1f && enabled) {
                 enabled = false;
-                MadLevel.LoadCurrentScene();
+                MadLevel.ReloadCurrent();
             }
         }
     }

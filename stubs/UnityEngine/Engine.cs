@@ -41,10 +41,7 @@ namespace UnityEngine
         /// <summary>Clears the scene, the pending calls, the input and the quit flag; time goes on.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in scene.ToArray()) {
-                DestroyNow(go);
-            }
-            scheduled.Clear();
+            Unload();
             pendingDestroy.Clear();
             pendingScene = null;
             quitRequested = false;
@@ -59,10 +56,7 @@ namespace UnityEngine
             if (!builders.TryGetValue(name, out build)) {
                 throw new UnityException("Scene '" + name + "' couldn't be loaded because it has not been registered");
             }
-            foreach (GameObject go in scene.ToArray()) {
-                DestroyNow(go);
-            }
-            scheduled.Clear();
+            Unload();
             Application.loadedLevelName = name;
             levelLoadTime = time;
             int before = scene.Count;
@@ -77,6 +71,15 @@ namespace UnityEngine
                     Awake(c);
                 }
             }
+        }
+
+        /// <summary>Destroys every object of the scene and drops the pending calls.</summary>
+        static void Unload()
+        {
+            foreach (GameObject go in scene.ToArray()) {
+                DestroyNow(go);
+            }
+            scheduled.Clear();
         }
 
         internal static void RequestScene(string name) { pendingScene = name; }
