@@ -49,8 +49,9 @@ public static class Program
                 break;
             case "press":
                 Component target = Find(words[1]).GetComponents<Component>().First(c => c.GetType().Name == words[2]);
-                var method = target.GetType().GetMethods().First(m => m.Name == words[3] && m.GetParameters().Length == words.Length - 4);
-                method.Invoke(target, words.Length > 4 ? new[] { Convert.ChangeType(words[4], method.GetParameters()[0].ParameterType) } : null);
+                string arg = string.Join(" ", words.Skip(4));
+                var method = target.GetType().GetMethods().First(m => m.Name == words[3] && m.GetParameters().Length == (arg == "" ? 0 : 1));
+                method.Invoke(target, arg != "" ? new[] { Convert.ChangeType(arg, method.GetParameters()[0].ParameterType) } : null);
                 break;
             case "level":
                 MadLevel.LoadLevelByName(rest);

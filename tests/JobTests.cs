@@ -73,8 +73,10 @@ public class JobTests : GameTest
         Assert.Equal("Coming soon", GameObject.Find("coming_soon").transform.FindChild("new_text_property").GetComponent<MadText>().text);
         Assert.Equal("3", TextOf("acquired_stars"));
         Assert.Equal("15", TextOf("available_stars"));
+        Press("ScreenControllers", "ScreenControllers", "loadScreenByName", "Location 1");
+        Assert.Equal("Location 1", Application.loadedLevelName);
         Key("escape");
-        Assert.Equal("Start", Application.loadedLevelName);
+        Assert.Equal("GroupsLevel", Application.loadedLevelName);
     }
 
     [Fact]
