@@ -29,7 +29,7 @@ public class InterstitialAdPlugin : MonoBehaviour
 	
 	}
 
-	void OnDestroy() {
+	void OnApplicationQuit() {
 		if (interstitial != null) {
 			interstitial.Destroy ();
 			interstitial = null;

@@ -29,7 +29,7 @@ public class ScreenControllers : MonoBehaviour
     {
         // Back goes to the named scene without the click sound played by loadScreenByName.
         if (Input.GetKeyDown(KeyCode.Escape) 
-            && this.backScreenName != null)
+            && !string.IsNullOrEmpty(this.backScreenName))
         {
             Application.LoadLevel(this.backScreenName);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using MadLevelManager;
 using SmartLocalization;
 using SmartLocalization.Editor;
@@ -325,9 +326,13 @@ public class JobTests : GameTest
         Assert.Contains("[ad] banner hidden", output.ToString());
         Key("left");
         Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("[ad] banner shown")));
+        Func<object> heldAd = () => typeof(InterstitialAdPlugin).GetField("interstitial", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        object preloaded = heldAd();
         Press("DisplayController", "DisplayController", "loadNextLevel");
         Assert.DoesNotContain("[ad] interstitial shown", output.ToString());
         Assert.Equal("Level 2", MadLevel.currentLevelName);
+        Assert.NotNull(preloaded);
+        Assert.Same(preloaded, heldAd());
         Engine.Wait(90f);
         Press("_GM", "GmController", "restartLevel");
         Assert.Contains("[ad] interstitial shown", output.ToString());

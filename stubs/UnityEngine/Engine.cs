@@ -157,7 +157,7 @@ namespace UnityEngine
                 .Where(c => !c.destroyed);
         }
 
-        static void Broadcast(string method, bool enabledOnly, params object[] args)
+        internal static void Broadcast(string method, bool enabledOnly, params object[] args)
         {
             foreach (MonoBehaviour m in Live().OfType<MonoBehaviour>().ToArray()) {
                 if (!m.destroyed && (!enabledOnly || m.enabled && m.started)) {
@@ -353,7 +353,7 @@ namespace UnityEngine
 
         /// <summary>The scene is replaced at the end of the frame.</summary>
         public static void LoadLevel(string name) { Engine.RequestScene(name); }
-        public static void Quit() { Debug.Log("Application.Quit"); Engine.quitRequested = true; }
+        public static void Quit() { Debug.Log("Application.Quit"); Engine.Broadcast("OnApplicationQuit", false); Engine.quitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         /// <summary>Setting UNITY_BUNDLE_ID.</summary>
