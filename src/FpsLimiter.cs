@@ -18,6 +18,6 @@ public class FpsLimiter : MonoBehaviour
     {
         // Unity ignores targetFrameRate while vSync is on, so disable it first.
         QualitySettings.vSyncCount = 0;
-        Application.targetFrameRate = 30;
+        Application.targetFrameRate = fps;
     }
 }

@@ -44,8 +44,8 @@ public class GmController : MonoBehaviour {
 	public float twoStrarsCof = 1.5f;
 	public float oneStrarsCof = 2.0f;
 	/// <summary>
-	/// All timeouts are in seconds, compared with DateTime.Now.Ticks / 10000000 (ticks are 100 ns,
-	/// so this gives whole seconds). 90*60 = 5400 s.
+	/// All timeouts are in seconds, compared with DateTime.Now.Ticks / TimeSpan.TicksPerSecond
+	/// (whole seconds). 90*60 = 5400 s.
 	/// </summary>
 	private long skipLevelTimeOut = 90*60;
 	private long rateGameTimeOut = 72*60*60; // 3 days
@@ -79,7 +79,7 @@ public class GmController : MonoBehaviour {
 			if (last == 0) {
 				return 0;
 			}
-			long now = DateTime.Now.Ticks / 10000000;
+			long now = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
 			long diff = Math.Max(0L, last + skipLevelTimeOut - now);
 			Debug.Log (diff + " | " + now + " |  | " + (last + skipLevelTimeOut));
 			return diff;
@@ -453,11 +453,11 @@ public class GmController : MonoBehaviour {
 			long lastTime = long.Parse (PlayerPrefs.GetString ("LAST_RATE_TIME", "0"));
 			if (lastTime != 0) {
 				long nextTime = lastTime + rateGameTimeOut;
-				if (nextTime > DateTime.Now.Ticks / 10000000) {
+				if (nextTime > DateTime.Now.Ticks / TimeSpan.TicksPerSecond) {
 					return;
 				}
 			}
-			PlayerPrefs.SetString ("LAST_RATE_TIME", (DateTime.Now.Ticks / 10000000).ToString());
+			PlayerPrefs.SetString ("LAST_RATE_TIME", (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString());
 			disableControls ();
 			display.showHideRateGamePanel (true);
 		}
@@ -478,14 +478,14 @@ public class GmController : MonoBehaviour {
 			long lastTime = long.Parse (PlayerPrefs.GetString ("LAST_PRESENT_TIME", "0"));
 			if (lastTime != 0) {
 				long nextTime = lastTime + presentTimeOut;
-				if (nextTime > DateTime.Now.Ticks / 10000000) {
+				if (nextTime > DateTime.Now.Ticks / TimeSpan.TicksPerSecond) {
 					return;
 				}
 			}
 			// Requires Android SDK 15 or higher; on older devices the timestamp is not stored, so
 			// the check repeats every level.
 			if (AndroidUtils.getSDKInt () >= 15) {
-				PlayerPrefs.SetString ("LAST_PRESENT_TIME", (DateTime.Now.Ticks / 10000000).ToString());
+				PlayerPrefs.SetString ("LAST_PRESENT_TIME", (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString());
 				disableControls ();
 				DisplayController.instance.showHidePresentPanel (true);
 			}
@@ -556,7 +556,7 @@ public class GmController : MonoBehaviour {
 			display.showHideSkipLevelPanel (false);
 		}
 		// Stored before loading the next level so timeLeftToLetSkipLevel counts from this skip.
-		PlayerPrefs.SetString ("lastSkip", (DateTime.Now.Ticks / 10000000).ToString());
+		PlayerPrefs.SetString ("lastSkip", (DateTime.Now.Ticks / TimeSpan.TicksPerSecond).ToString());
 		GoogleAnalyticsV3 googleAnalytics = GameObject.Find("GoogleAnalytics").GetComponent<GoogleAnalyticsV3>();
 		googleAnalytics.LogEvent ("SkipLevel", MadLevel.currentLevelName, string.Empty, 0);
 		MadLevelManager.MadLevelProfile.SetCompleted (MadLevel.currentLevelName, true);

@@ -24,7 +24,7 @@ public class LevelBuilderGenerator : MonoBehaviour
         get
         {
             // Relative to the working directory, so the editor is run from the project root.
-            return Path.Combine(Directory.GetCurrentDirectory(), "Assets", "Resources", inResourceFolderPath);
+            return Path.Combine(Directory.GetCurrentDirectory(), "Assets", RESOURCES_FOLDER, inResourceFolderPath);
         }
     }
 

@@ -47,7 +47,7 @@ public class SoundController : MonoBehaviour
 
     public void turnOnSound()
     {
-        PlayerPrefs.SetInt("on_sound", 1);
+        PlayerPrefs.SetInt(ApplicationConst.KEY_ON_SOUND, 1);
         AudioSource[] audios = FindObjectsOfType<AudioSource>();
         foreach (AudioSource audio in audios)
         {
@@ -57,7 +57,7 @@ public class SoundController : MonoBehaviour
 
     public void turnOffSound()
     {
-        PlayerPrefs.SetInt("on_sound", 0);
+        PlayerPrefs.SetInt(ApplicationConst.KEY_ON_SOUND, 0);
         AudioSource[] audios = FindObjectsOfType<AudioSource>();
         foreach (AudioSource audio in audios)
         {
@@ -68,7 +68,7 @@ public class SoundController : MonoBehaviour
     public bool soundOn
     {
         // Treated as on when nothing has been saved yet.
-        get { return PlayerPrefs.GetInt("on_sound", 1) == 1; }
+        get { return PlayerPrefs.GetInt(ApplicationConst.KEY_ON_SOUND, 1) == 1; }
     }
 
     public AudioSource addAudio(GameObject gameObject, AudioClip clip, bool loop, bool playAwake)
@@ -79,7 +79,7 @@ public class SoundController : MonoBehaviour
         newAudio.playOnAwake = playAwake;
         // Stored 1 or 0 becomes full volume or silence, so sources added later follow the current
         // setting.
-        newAudio.volume = PlayerPrefs.GetInt("on_sound", 1);
+        newAudio.volume = PlayerPrefs.GetInt(ApplicationConst.KEY_ON_SOUND, 1);
         return newAudio;
     }
 
