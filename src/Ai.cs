@@ -229,7 +229,7 @@ public class Ai
         {
             // Stays 0 until 100 branches end. It is then the remaining sequence count times the
             // mean of the last 100 Time.timeSinceLevelLoad samples.
-            this.estimatedFinishTime = (float)(this.maxProgress - this.progress - 1) * (this.levelTimeSum / this.levelTimeCount);
+            this.estimatedFinishTime = (this.maxProgress - this.progress - 1) * (this.levelTimeSum / this.levelTimeCount);
             this.levelTimeSum = 0;
             this.levelTimeCount = 0;
         }

@@ -446,7 +446,7 @@ public class DisplayController : MonoBehaviour {
 		GameObject.Find("movesTextBox").GetComponent<Text>().text = movesText;
 		// Shows minMoves - 1 as the total.
 		GameObject.Find("movesTotalTextBox").GetComponent<Text>().text = (minMoves - 1).ToString();
-		GameObject.Find("movesBg").gameObject.GetComponent<Animator>().SetBool("alarm" , (currentMovesCount > twoStartsMoves));
+		GameObject.Find("movesBg").GetComponent<Animator>().SetBool("alarm" , (currentMovesCount > twoStartsMoves));
 	}
 
 	private string formatTime(float time) {
@@ -470,7 +470,7 @@ public class DisplayController : MonoBehaviour {
 	
 	public void displayAiResultInProgress(Ai ai) {
 		string text = formatTime(ai.time) + " Working... \n" + 
-			"Progress : " + ((float) (ai.progress + 1) * 100 / (float) ai.maxProgress).ToString("0.00") + " %\n" +
+			"Progress : " + ((float) (ai.progress + 1) * 100 / ai.maxProgress).ToString("0.00") + " %\n" +
 			(ai.progress + 1) + "/" + ai.maxProgress + "\n";
 		if(ai.estimatedFinishTime != 0) {
 			text += "Time left : " + formatTime(ai.estimatedFinishTime) + "\n";

@@ -94,7 +94,7 @@ public class DuckController : MonoBehaviour
 
     DuckCommentController createCommentObject()
     {
-        GameObject comment = Instantiate(duckCommentPrefub) as GameObject;
+        GameObject comment = Instantiate(duckCommentPrefub);
         // Passing false to SetParent keeps the prefab's own layout under the canvas. An object
         // named ui_canvas must exist.
         comment.transform.SetParent(GameObject.Find("ui_canvas").transform, false);

@@ -2,17 +2,7 @@ using UnityEngine;
 
 public class FpsLimiter : MonoBehaviour
 {
-    // Static fields
-
     public const int fps = 30;
-
-    // Constructors
-
-    public FpsLimiter()
-    {
-    }
-
-    // Methods
 
     private void Awake()
     {
