@@ -30,9 +30,9 @@ public class GiftController : MonoBehaviour {
 
 	private void login() {
 		if(!FB.IsLoggedIn) {
-			List<string> ps = new List<string>();
-			ps.Add("publish_actions");
-			FB.LogInWithPublishPermissions(ps, AuthCallback );
+			List<string> permissions = new List<string>();
+			permissions.Add("publish_actions");
+			FB.LogInWithPublishPermissions(permissions, AuthCallback );
 		}
 		else {
 			// Already logged in, so the share starts at once; AuthCallback ignores its argument.
@@ -74,12 +74,12 @@ public class GiftController : MonoBehaviour {
 			GmController.instance.hidePresentDialog();
 		}
 
-		GoogleAnalyticsV3 g = GameObject.Find("GoogleAnalytics" ).GetComponent<GoogleAnalyticsV3>();
+		GoogleAnalyticsV3 googleAnalytics = GameObject.Find("GoogleAnalytics" ).GetComponent<GoogleAnalyticsV3>();
 		if (result.Cancelled || !String.IsNullOrEmpty(result.Error)) {
 			Debug.Log("ShareLink Error: "+result.Error);
-			g.LogEvent("Gift", "Refused", "", 0);
+			googleAnalytics.LogEvent("Gift", "Refused", "", 0);
 		} else {
-			g.LogEvent("Gift", "Received", "", 0);
+			googleAnalytics.LogEvent("Gift", "Received", "", 0);
 			receivedGift();
 		}
 	}

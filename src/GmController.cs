@@ -651,7 +651,7 @@ public class GmController : MonoBehaviour {
 	/// </summary>
 	public bool checkIfGameEnded() {
 		GameObject[] figureObjects = GameObject.FindGameObjectsWithTag ("figure");
-		HashSet<Types> v = new HashSet<Types> ();
+		HashSet<Types> foundTypes = new HashSet<Types> ();
 		foreach (GameObject f in figureObjects) {
 			if (f.transform.childCount == 0) {
 				continue;
@@ -660,12 +660,12 @@ public class GmController : MonoBehaviour {
 			if (type == Types.none) {
 				continue;
 			}
-			if (v.Contains (type)) {
+			if (foundTypes.Contains (type)) {
 				return false;
 			}
-			v.Add (type);
+			foundTypes.Add (type);
 		}
-		if (v.Count == 0) {
+		if (foundTypes.Count == 0) {
 			throw new UnityException ("No types");
 		}
 		return true;

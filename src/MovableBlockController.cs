@@ -300,8 +300,8 @@ public class MovableBlockController : BlockController
             return false;
         }
 
-        Vector2 v2 = new Vector2(this.transform.position.x, this.transform.position.y);
-        RaycastHit2D hit = Physics2D.Raycast(point, point - v2, this.checkRadius, 1 << this.gameObject.layer);
+        Vector2 position = new Vector2(this.transform.position.x, this.transform.position.y);
+        RaycastHit2D hit = Physics2D.Raycast(point, point - position, this.checkRadius, 1 << this.gameObject.layer);
             
         if (hit.collider != null && hit.transform.parent != null) {
             Collider2D col = hit.collider;
